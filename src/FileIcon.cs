@@ -94,4 +94,39 @@ public class FileIcon
     }
 }
 
+/// <summary>
+/// Filled by SHGetFileInfo; the character set is that of its DllImport.
+/// </summary>
+[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
+public struct SHFILEINFO
+{
+    public IntPtr hIcon;
+    public int iIcon;
+    public uint dwAttributes;
+    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
+    public string szDisplayName;
+    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 80)]
+    public string szTypeName;
+}
+
+/// <summary>
+/// The shell's image list, in vtable order up to GetIcon, the one method called; the methods
+/// before it only hold their slots.
+/// </summary>
+[ComImport]
+[Guid("46EB5926-582E-4017-9FDF-E8998DAA0950")]
+[InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+interface IImageList
+{
+    void Add();
+    void ReplaceIcon();
+    void SetOverlayImage();
+    void Replace();
+    void AddMasked();
+    void Draw();
+    void Remove();
+    [PreserveSig]
+    int GetIcon(int i, int flags, ref IntPtr picon);
+}
+
 } // end of namespace
