@@ -27,6 +27,7 @@ namespace DalviTix
 		{
 			DestinationList = list;
 			DestinationList.ListChanged += new EventHandler<EventArgs>(DestinationList_ListChanged);
+			Closed += new EventHandler(Window_Closed);
 
 			InitializeComponent();
 
@@ -77,6 +78,17 @@ namespace DalviTix
 			mi.Header = label;
 			mi.Click += handler;
 			contextMenu.Items.Add(mi);
+		}
+
+		/// <summary>
+		/// The shared list and the selected destination outlive this window, so their handlers
+		/// are removed here.
+		/// </summary>
+		void Window_Closed(object sender, EventArgs e)
+		{
+			DestinationList.ListChanged -= new EventHandler<EventArgs>(DestinationList_ListChanged);
+			if (selectedDestination != null)
+				selectedDestination.SettingsChanged -= new EventHandler<EventArgs>(selectedDestination_SettingsChanged);
 		}
 
 		void DestinationList_ListChanged(object sender, EventArgs e)
@@ -211,7 +223,7 @@ namespace DalviTix
 				return;
 
 			if (selectedDestination as SaveAsDestination != null)
-				saveAsDefaultFolder.Text = selectedDestination.Settings.Get("default folder", "");
+				saveAsDefaultFolder.Text = selectedDestination.Settings.Get("folder", "");
 		}
 
 		void addButton_Click(object sender, RoutedEventArgs e)

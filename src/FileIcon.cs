@@ -48,7 +48,7 @@ public class FileIcon
 
         // Interface ID of IImageList, requested from SHGetImageList.
         Guid iidImageList = new Guid("46EB5926-582E-4017-9FDF-E8998DAA0950");
-        SHGetImageList(SHIL_EXTRALARGE, ref iidImageList, out myimagelist);
+        SHGetImageList(list, ref iidImageList, out myimagelist);
 
         IntPtr hIcon = IntPtr.Zero;
         // ILD_TRANSPARENT keeps the icon's mask, so its background stays transparent on the panel.

@@ -105,6 +105,10 @@ public partial class MainWindow : Window
         {
             // don't interrupt initial startup process if this fails for some reason...
         }
+        finally
+        {
+            webClient.Dispose();
+        }
     }
 
     /// <summary>

@@ -27,10 +27,11 @@ namespace DalviTix
 			InitializeComponent();
 			
 			this.passphraseGenerator = passphraseGenerator;
-			// The handlers stay attached to the generator after the window closes, so the
-			// generator keeps a reference to this window.
+			// The handlers are removed when the window closes, so the generator does not keep
+			// closed windows alive.
 			passphraseGenerator.StrategyChanged += new EventHandler<EventArgs>(passphraseGenerator_StrategyChanged);
 			passphraseGenerator.PassphrasesChanged += new EventHandler<EventArgs>(passphraseGenerator_PassphrasesChanged);
+			Closed += new EventHandler(Window_Closed);
 			
 			// Both handlers run once by hand so the labels show the current choice and passphrases
 			// before any event fires; they ignore sender and e, so passing null is fine.
@@ -108,6 +109,12 @@ namespace DalviTix
 			Words4.BorderThickness = (passphraseGenerator.Strategy == "Words" && passphraseGenerator.Length == 4) ? selectedThickness : unselectedThickness;
 			Words6.BorderThickness = (passphraseGenerator.Strategy == "Words" && passphraseGenerator.Length == 6) ? selectedThickness : unselectedThickness;
 			Words8.BorderThickness = (passphraseGenerator.Strategy == "Words" && passphraseGenerator.Length == 8) ? selectedThickness : unselectedThickness;
+		}
+
+		void Window_Closed (object sender, EventArgs e)
+		{
+			passphraseGenerator.StrategyChanged -= new EventHandler<EventArgs>(passphraseGenerator_StrategyChanged);
+			passphraseGenerator.PassphrasesChanged -= new EventHandler<EventArgs>(passphraseGenerator_PassphrasesChanged);
 		}
 
 		void Choice_MouseDown (object sender, System.Windows.Input.MouseButtonEventArgs e)
