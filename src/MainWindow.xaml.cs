@@ -34,7 +34,7 @@ public partial class MainWindow : Window
     {
         InitializeComponent();
 
-        AddContextMenuItem("Upload to FTP server...", addOpenButton_Click);
+        AddContextMenuItem("Upload to FTP server...", uploadToFTPServer_Click);
 
         Random random = new Random();
         // The folder name is the temp path plus a random non-negative int, for example
@@ -475,7 +475,7 @@ public partial class MainWindow : Window
         moreOptionsContextMenu.IsOpen = true;
     }
 
-    private void addOpenButton_Click(object sender, RoutedEventArgs e)
+    private void uploadToFTPServer_Click(object sender, RoutedEventArgs e)
     {
         new FTPUpload(encryptedFile).Show();
     }
