@@ -188,7 +188,7 @@ public partial class MainWindow : Window
         scheduleReencryption();
     }
 
-    private void encrypedFileIcon_MouseDown(object sender, MouseButtonEventArgs e)
+    private void encryptedFileIcon_MouseDown(object sender, MouseButtonEventArgs e)
     {
         DataObject dragData = new DataObject();
         StringCollection paths = new StringCollection();
