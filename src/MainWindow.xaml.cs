@@ -315,8 +315,7 @@ public partial class MainWindow : Window
     private void saveAsButton_Click(object sender, RoutedEventArgs e)
     {
         SaveFileDialog saveFileDialog = new SaveFileDialog();
-        string startFolder = Path.GetDirectoryName(inputFile);
-        saveFileDialog.InitialDirectory = startFolder;
+        saveFileDialog.InitialDirectory = Path.GetDirectoryName(inputFile);
         saveFileDialog.FileName = Path.GetFileNameWithoutExtension(encryptedFile);
         saveFileDialog.DefaultExt = ".html";
         saveFileDialog.Filter = "HTML documents (.html)|*.html";
