@@ -44,15 +44,15 @@ public class FileIcon
         if (result.ToInt32() == 0)
             return null;
 
-        IImageList myimagelist;
+        IImageList imageList;
 
         // Interface ID of IImageList, requested from SHGetImageList.
         Guid iidImageList = new Guid("46EB5926-582E-4017-9FDF-E8998DAA0950");
-        SHGetImageList(list, ref iidImageList, out myimagelist);
+        SHGetImageList(list, ref iidImageList, out imageList);
 
         IntPtr hIcon = IntPtr.Zero;
         // ILD_TRANSPARENT keeps the icon's mask, so its background stays transparent on the panel.
-        myimagelist.GetIcon(shFileInfo.iIcon, ILD_TRANSPARENT, ref hIcon);
+        imageList.GetIcon(shFileInfo.iIcon, ILD_TRANSPARENT, ref hIcon);
 
         BitmapSource icon = Imaging.CreateBitmapSourceFromHIcon(
                   hIcon,
